@@ -114,14 +114,14 @@ namespace BrabeVel
                 IWshRuntimeLibrary.WshShell mywshshell = new IWshRuntimeLibrary.WshShell();
                 // Both shortcuts use the same file name, placed in the current user's desktop and
                 // Start Menu folders.
-                string shortcutPath = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + @"\" + "凯元工具" + ".lnk";
-                string shortcutPath_1 = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu) + @"\" + "凯元工具" + ".lnk";
+                string desktopShortcutPath = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + @"\" + "凯元工具" + ".lnk";
+                string startMenuShortcutPath = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu) + @"\" + "凯元工具" + ".lnk";
 
                 // Each shortcut has its own try, so a failure on the desktop link does not stop
                 // the Start Menu link.
                 try
                 {
-                    IWshRuntimeLibrary.IWshShortcut deskTopLnk = (IWshRuntimeLibrary.IWshShortcut)mywshshell.CreateShortcut(shortcutPath);
+                    IWshRuntimeLibrary.IWshShortcut deskTopLnk = (IWshRuntimeLibrary.IWshShortcut)mywshshell.CreateShortcut(desktopShortcutPath);
                     deskTopLnk.TargetPath = StartUpPath + @"\" + "KYTool.exe";
                     deskTopLnk.WorkingDirectory = StartUpPath;
                     deskTopLnk.IconLocation = StartUpPath + "\\datas\\IMG\\048.ico";
@@ -134,7 +134,7 @@ namespace BrabeVel
                 }
                 try
                 {
-                    IWshRuntimeLibrary.IWshShortcut WinMenuLnk = (IWshRuntimeLibrary.IWshShortcut)mywshshell.CreateShortcut(shortcutPath_1);
+                    IWshRuntimeLibrary.IWshShortcut WinMenuLnk = (IWshRuntimeLibrary.IWshShortcut)mywshshell.CreateShortcut(startMenuShortcutPath);
                     WinMenuLnk.TargetPath = StartUpPath + @"\" + "KYTool.exe";
                     WinMenuLnk.WorkingDirectory = StartUpPath;
                     WinMenuLnk.IconLocation = StartUpPath + "\\datas\\IMG\\048.ico";
